@@ -1,0 +1,21 @@
+using Microsoft.Deployment.WindowsInstaller;
+using Xunit;
+
+namespace BrivaTra.MainInstaller
+{
+    public class ConnTests
+    {
+        static int handle = 1;
+
+        [Theory]
+        [InlineData("F", "DBTYPE=2;DBSOURCE=orcl;DBUSER=scott;DBPASSWORD=lion")]
+        public void Conn(string connok, string properties)
+        {
+            Session session = Session.FromHandle((System.IntPtr)(++handle), false);
+            foreach (string property in properties.Split(';'))
+                session[property.Split('=')[0]] = property.Split('=')[1];
+            Assert.Equal(ActionResult.Success, CustomActions.Conn(session));
+            Assert.Equal(connok, session["CONNOK"]);
+        }
+    }
+}
