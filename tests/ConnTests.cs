@@ -9,6 +9,7 @@ namespace BrivaTra.MainInstaller
 
         [Theory]
         [InlineData("F", "DBTYPE=2;DBSOURCE=orcl;DBUSER=scott;DBPASSWORD=lion")]
+        [InlineData("T", "DBTYPE= ORACLE ;DBSOURCE=orcl;DBUSER=scott;DBPASSWORD=tiger")]
         [InlineData("T", "DBSOURCE=127.0.0.1,14330;DBUSER=sa;DBPASSWORD=secret")]
         public void Conn(string connok, string properties)
         {
