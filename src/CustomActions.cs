@@ -29,7 +29,7 @@ namespace BrivaTra.MainInstaller
             string connstring = string.Empty;
             bool bOK = false;
 
-            connstring = string.Format("Data Source={0};User id={1};Password={2}", dbsource, dbuser, dbpassword);
+            connstring = new System.Data.Common.DbConnectionStringBuilder { ["Data Source"] = dbsource, ["User id"] = dbuser, ["Password"] = dbpassword }.ConnectionString;
 
             // Oracle is chosen by either the name or the code "2"; any other value, including
             // empty, is treated as SQL Server.
@@ -46,7 +46,7 @@ namespace BrivaTra.MainInstaller
                 {
                     // Second attempt adds Initial Catalog, so it fails if the named database does
                     // not exist or the user cannot open it, and only this attempt shows a message.
-                    connstring = string.Format("Data Source={0};Initial Catalog={1};User id={2};Password={3}", dbsource, dbname, dbuser, dbpassword);
+                    connstring = new System.Data.Common.DbConnectionStringBuilder { ConnectionString = connstring, ["Initial Catalog"] = dbname }.ConnectionString;
                     bOK = SqlTest(connstring, true);
                 }
             }

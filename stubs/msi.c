@@ -37,8 +37,4 @@ int MsiProcessMessage(int h, int type, int r)
 	puts("");
 	return fflush(stdout);
 }
-int MsiCloseHandle(int h)
-{
-	for (E *e = list; e; e = e->n) e->h *= e->h != h;
-	return 0;
-}
+int MsiCloseHandle(int h) { return 0; }
